@@ -146,6 +146,7 @@ public class GameManager : Singleton<GameManager>
     {
         var player = Instantiate(playerPrefab, pool).GetComponent<Player>();
         player.OnSpawn(lobbyPlayer);
+        player.onGainPoint += PlayerGainedPoint;
         var playerPanel = GameObject.Find(player.playerID + "UI");
 
         playerPanel.GetComponent<PlayerPanel>().assignedPlayer = player;

@@ -500,5 +500,6 @@ public class Player : MonoBehaviour
     private void GainPoint()
     {
         playerPoints += 1;
+        onGainPoint(playerID);
     }
 }

@@ -30,7 +30,7 @@ public class PlayerInput {
     }
 
     public bool IsUsingKeyboard() {
-        Controller lastActive = player.controllers.GetLastActiveController();
+        Rewired.Controller lastActive = player.controllers.GetLastActiveController();
         return lastActive != null && (lastActive.type == ControllerType.Keyboard || lastActive.type == ControllerType.Mouse);
     }
 }

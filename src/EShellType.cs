@@ -1,0 +1,8 @@
+public enum EShellType
+{
+    SKULL,
+    CUP,
+    BOTTLE,
+    TENNIS,
+    RUBBER
+}
