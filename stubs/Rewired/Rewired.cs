@@ -1,5 +1,4 @@
 // Stand-in for the Rewired input plug-in: four players whose buttons and axes the console host sets.
-// Rewired can't be had here; this does plainly what the game's scripts call.
 using System.Collections.Generic;
 using UnityEngine;
 

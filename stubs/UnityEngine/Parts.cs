@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (physics, camera, input, animation, sound, rendering, scenes, UI and TextMeshPro).
-// Unity can't be had here; this does plainly what the game's scripts and the console host call.
+// Stand-in for the Unity engine: physics, camera, input, animation, sound, materials, scenes, UI and TextMeshPro.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -120,7 +119,7 @@ namespace UnityEngine
             {
                 object argument = message == "OnCollisionEnter" ? new Collision { other = other } : other;
                 var receivers = new[] { self.gameObject, Body(self)?.gameObject }.Where(g => g).Distinct();
-                foreach (var g in receivers.ToList()) Engine.Send(g, message, argument);
+                foreach (var b in receivers.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) Engine.Send(b, message, argument);
             }
         }
     }
@@ -180,7 +179,6 @@ namespace UnityEngine.SceneManagement
     {
         internal const string DontDestroyOnLoadScene = "DontDestroyOnLoad";
         internal static string loading, active;
-        internal static readonly List<string> loaded = new List<string>();
 
         // Stand-in only: the host registers the code that builds each scene.
         public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
@@ -190,12 +188,9 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
             {
                 foreach (var g in Roots(s => s != DontDestroyOnLoadScene)) Engine.DestroyNow(g);
-                loaded.Clear();
-                active = null;
+                active = sceneName;
             }
             int first = Engine.objects.Count;
-            loaded.Add(sceneName);
-            active ??= sceneName;
             loading = sceneName;
             builders[sceneName]();
             loading = null;
@@ -205,8 +200,6 @@ namespace UnityEngine.SceneManagement
         public static void UnloadSceneAsync(string sceneName)
         {
             foreach (var g in Roots(s => s == sceneName)) Object.Destroy(g);
-            loaded.Remove(sceneName);
-            if (active == sceneName) active = loaded.FirstOrDefault();
         }
 
         static List<GameObject> Roots(Func<string, bool> scene) => Engine.objects.Where(g => !g.transform.parent && scene(g.scene)).ToList();

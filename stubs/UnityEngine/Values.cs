@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (vectors, rotations, colours, time, random numbers, logging, attributes).
-// Unity can't be had here; this does plainly what the game's scripts and the console host call.
+// Stand-in for the Unity engine: vectors, rotations, colours, time, random numbers, logging and attributes.
 using System;
 
 namespace UnityEngine
@@ -20,8 +19,6 @@ namespace UnityEngine
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-        public override bool Equals(object o) => o is Vector3 v && this == v;
-        public override int GetHashCode() => (x, y, z).GetHashCode();
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 
         public static float Angle(Vector3 from, Vector3 to)
@@ -122,7 +119,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
+        public static void LogWarning(object message) => Log(message);
         public static void DrawRay(Vector3 start, Vector3 direction, Color color) { }
     }
 
