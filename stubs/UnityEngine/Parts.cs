@@ -84,13 +84,11 @@ namespace UnityEngine
         {
             foreach (var body in Object.FindObjectsOfType<Rigidbody>()) body.Step(Time.deltaTime);
             var colliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
+            var bodies = colliders.Select(Body).ToList();
             var touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                {
-                    Rigidbody a = Body(colliders[i]), b = Body(colliders[j]);
-                    if ((a || b) && a != b && Overlap(colliders[i], colliders[j])) touching.Add((colliders[i], colliders[j]));
-                }
+                    if ((bodies[i] || bodies[j]) && bodies[i] != bodies[j] && Overlap(colliders[i], colliders[j])) touching.Add((colliders[i], colliders[j]));
             foreach (var pair in touching)
             {
                 bool trigger = pair.Item1.isTrigger || pair.Item2.isTrigger;
