@@ -113,21 +113,21 @@ public class GameManager : Singleton<GameManager>
 
     private SpawnPoint GetRespawnPoint()
     {
-        SpawnPoint executor = spawnPoints[0];
-        if (!executor.IsActive)
+        SpawnPoint spawnPoint = spawnPoints[0];
+        if (!spawnPoint.IsActive)
         {
             for (int i = 1; i < spawnPoints.Count; i++)
             {
                 if (spawnPoints[i].IsActive)
                 {
-                    executor = spawnPoints[i];
+                    spawnPoint = spawnPoints[i];
                     break;
                 }
             }
         }
 
         ShuffleSpawnPoints();
-        return executor;
+        return spawnPoint;
     }
 
     /// <summary>

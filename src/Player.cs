@@ -100,9 +100,9 @@ public class Player : MonoBehaviour
                 break;
         }
 
-        foreach (var playerColiderObject in playerColliderObjects)
+        foreach (var playerColliderObject in playerColliderObjects)
         {
-            playerColiderObject.layer = layer;
+            playerColliderObject.layer = layer;
         }
 
         for (int i = 0; i < meshes.Length; i++)
@@ -261,8 +261,8 @@ public class Player : MonoBehaviour
     private void Move()
     {
         Vector3 moveVector = new Vector3(playerInput.GetAxis("MoveHorizontal"), 0, playerInput.GetAxis("MoveVertical"));
-        float dot = Vector3.Angle(moveVector, transform.forward);
-        sideMoving = dot > 45 && dot < 135;
+        float angle = Vector3.Angle(moveVector, transform.forward);
+        sideMoving = angle > 45 && angle < 135;
 
         Debug.DrawRay(transform.position, transform.forward * 5f, Color.green);
         Debug.DrawRay(transform.position, moveVector * 5f, Color.green);
@@ -346,7 +346,7 @@ public class Player : MonoBehaviour
         Debug.Log("Knockback");
     }
 
-    public void OnShellEquipe(Shell shell)
+    public void OnShellEquip(Shell shell)
     {
         if (shell == null || this.shell != null || shell.RequiredSize != crabCurrentSize) return;
         shellAudioSource.PlayOneShot(Singleton<AudioManager>.instance.shellEquip);
@@ -460,18 +460,18 @@ public class Player : MonoBehaviour
         }
     }
 
-    public void Death(bool makecorpse, Player damageSource)
+    public void Death(bool makeCorpse, Player damageSource)
     {
         playerPoints -= 1;
         flashRed.DeathReset();
 
-        foreach(GameObject tempHit in hitBubbles)
+        foreach(GameObject hitBubble in hitBubbles)
         {
-            Destroy(tempHit, 0.5f);
+            Destroy(hitBubble, 0.5f);
         }
         hitBubbles.Clear();
 
-        if (isDead == false && makecorpse)
+        if (isDead == false && makeCorpse)
             StartCoroutine(SpawnCorpse(damageSource));
     }
 

@@ -33,7 +33,7 @@ public class Shell : MonoBehaviour
         // a corpse keeps its Player disabled: only living crabs are offered the shell
         if (Owner == null && player != null && player.enabled)
         {
-            player.OnShellEquipe(this);
+            player.OnShellEquip(this);
         }
     }
 }
