@@ -163,7 +163,7 @@ public class GameManager : Singleton<GameManager>
 
     private void PlayerGainedPoint(PlayerID playerId)
     {
-        playerScores[playerId] = ++playerScores[playerId];
+        playerScores[playerId]++;
     }
 
     private void Update()

@@ -222,7 +222,7 @@ public class Player : MonoBehaviour
         // animations
         if (rigidbody.velocity.magnitude > 0.5f)
         {
-            animator.SetFloat("Speed", (sideMoving ? 1f * speed : 1f * speed));
+            animator.SetFloat("Speed", speed);
         }
         else
         {
@@ -285,8 +285,7 @@ public class Player : MonoBehaviour
         }
         else
         {
-            Vector3 input = new Vector3(playerInput.GetAxisRaw("LookHorizontal"), 0, playerInput.GetAxisRaw("LookVertical"));
-            rotateVector = new Vector3(input.x, 0, input.z);
+            rotateVector = new Vector3(playerInput.GetAxisRaw("LookHorizontal"), 0, playerInput.GetAxisRaw("LookVertical"));
         }
         
         if (rotateVector == Vector3.zero) return;
