@@ -23,8 +23,7 @@ public class CageBehaviour : MonoBehaviour
     {
         while (gates.transform.localPosition.y > 0)
         {
-            gates.transform.localPosition = Vector3.MoveTowards(gates.transform.localPosition, new Vector3(0, 0, 0),
-                0.5f);
+            gates.transform.localPosition = Vector3.MoveTowards(gates.transform.localPosition, Vector3.zero, 0.5f);
             yield return null;
         }
 
